@@ -1,0 +1,162 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class JobTests
+{
+    static JobTests() => Program.AddScenes();
+
+    // The start screen with these texts typed into fields 1, 2, ..., then Start: the main scene is loaded.
+    static void StartGame(params string[] texts)
+    {
+        Engine.LoadScene("StartScene");
+        Engine.Frame();
+        for (int i = 0; i < texts.Length; i++)
+            Engine.Type(i + 1, texts[i]);
+        Engine.Frame();
+        Engine.Click("Start");
+        Engine.Frame();
+    }
+
+    static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+            Engine.Frame();
+    }
+
+    // Runs the main scene until the result window opens; gives the frames it took.
+    static int RunToResult()
+    {
+        int frames = 0;
+        while (!Engine.Drawn.Contains("== my Window =="))
+        {
+            Assert.True(++frames < 2000, "no intercept");
+            Engine.Frame();
+        }
+        return frames;
+    }
+
+    static void Click(string label)
+    {
+        Engine.Click(label);
+        Engine.Frame();
+        Engine.Frame();
+        Assert.Contains("Plane initial positions: ", Engine.Drawn);
+    }
+
+    static string FreshFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Directory.CreateDirectory(folder);
+        Directory.SetCurrentDirectory(folder);
+        return folder;
+    }
+
+    static Vector3 Position(string name) => GameObject.Find(name).transform.position;
+
+    [Fact]
+    public void StartScreenValuesPlaceThePlane()
+    {
+        StartGame("30000", "10000");
+        Engine.Frame();
+        Assert.Equal(30000 / 200f - 1000 / 100f / 60f, Position("plane").x, 3);
+        Assert.Equal(10000 / 200f, Position("plane").y, 3);
+    }
+
+    [Fact]
+    public void EmptyFieldIsLoggedAndTheStartScreenStays()
+    {
+        TextWriter console = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetError(log);
+        try
+        {
+            StartGame("");
+            Engine.Frame();
+        }
+        finally
+        {
+            Console.SetError(console);
+        }
+        Assert.Contains("FormatException: ", log.ToString());
+        Assert.Contains("[1] ", Engine.Drawn);
+        Assert.Null(GameObject.Find("plane"));
+    }
+
+    [Fact]
+    public void EngagementEndsInTheResultWindowAndPauses()
+    {
+        StartGame();
+        RunToResult();
+        double rtm = double.Parse(Engine.Drawn.First(l => l.StartsWith("RTM: ")).Substring(5));
+        Assert.InRange(rtm, 0, 70);
+        Assert.NotEqual(0, GameObject.Find("rocket").transform.eulerAngles.x);
+        Vector3 plane = Position("plane"), rocket = Position("rocket");
+        Frames(10);
+        Assert.Equal(plane, Position("plane"));
+        Assert.Equal(rocket, Position("rocket"));
+    }
+
+    [Fact]
+    public void HoldingVerticalRaisesThePlaneAndItsXnt()
+    {
+        StartGame();
+        Engine.Frame();
+        float y = Position("plane").y;
+        Engine.Hold("Vertical", 1);
+        try
+        {
+            Frames(30);
+        }
+        finally
+        {
+            Engine.Hold("Vertical", 0);
+        }
+        Assert.Equal(y + 1, Position("plane").y, 3);
+        Assert.Contains("Plane Xnt: 1.00", Engine.Drawn);
+    }
+
+    [Fact]
+    public void HudShowsPositionsAndExitSaves()
+    {
+        string folder = FreshFolder();
+        StartGame();
+        Engine.Frame();
+        Assert.Contains("Plane location: 199.83 60.00", Engine.Drawn);
+        Assert.Contains("Rocket location: 0.23 0.10", Engine.Drawn);
+        Assert.Contains("Plane Xnt: 0.00", Engine.Drawn);
+        Click("Exit");
+        Assert.Single(Directory.GetFiles(folder, "*.csv"));
+    }
+
+    [Fact]
+    public void SaveWritesEveryFrameAndTheTime()
+    {
+        string folder = FreshFolder();
+        StartGame();
+        int frames = RunToResult();
+        Click("Save");
+        string separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+        string[][] rows = File.ReadAllLines(Directory.GetFiles(folder, "*.csv").Single())
+            .Where(l => l != "").Select(l => l.Split(separator)).ToArray();
+        Assert.Equal("xplane yplane xrocket yrocket vc xnc xnt rtm time", string.Join(" ", rows[0]));
+        Assert.Equal(frames + 1, rows.Length);
+        Assert.All(rows.Skip(1).SkipLast(1), row => Assert.Equal("", row[8]));
+        Assert.True(double.Parse(rows.Last()[8]) >= 0);
+    }
+
+    [Fact]
+    public void CancelWritesNothing()
+    {
+        string folder = FreshFolder();
+        StartGame();
+        RunToResult();
+        Click("Cancel");
+        Assert.Empty(Directory.GetFiles(folder));
+    }
+}
