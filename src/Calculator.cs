@@ -14,16 +14,16 @@ public class Calculator : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        vm = Double.Parse(PlayerPrefs.GetString("vm"));
-        vt = Double.Parse(PlayerPrefs.GetString("vt"));
-        xnt = Double.Parse(PlayerPrefs.GetString("xnt"));
-        xnp = Double.Parse(PlayerPrefs.GetString("xnp"));
-        hedeg = Double.Parse(PlayerPrefs.GetString("hegeg"));
+        vm = PlayerPrefs.GetFloat("vm");
+        vt = PlayerPrefs.GetFloat("vt");
+        xnt = PlayerPrefs.GetFloat("xnt");
+        xnp = PlayerPrefs.GetFloat("xnp");
+        hedeg = PlayerPrefs.GetFloat("hedeg");
 
-        rt1 = Double.Parse(PlayerPrefs.GetString("xplane"));
-        rt2 = Double.Parse(PlayerPrefs.GetString("yplane"));
-        rm1 = Double.Parse(PlayerPrefs.GetString("xrocket"));
-        rm2 = Double.Parse(PlayerPrefs.GetString("yrocket"));
+        rt1 = PlayerPrefs.GetFloat("rt1");
+        rt2 = PlayerPrefs.GetFloat("rt2");
+        rm1 = PlayerPrefs.GetFloat("rm1");
+        rm2 = PlayerPrefs.GetFloat("rm2");
 
         plane.transform.position = new Vector3((float)rt1, (float)rt2, 0f);
         rocket.transform.position = new Vector3((float)rm1, (float)rm2, 0f);

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -158,5 +159,24 @@ public class JobTests
         RunToResult();
         Click("Cancel");
         Assert.Empty(Directory.GetFiles(folder));
+    }
+
+    [Fact]
+    public void CalculatorPutsTheRocketAtTheInterceptPoint()
+    {
+        StartGame("40000", "10000", "500", "1000", "1000", "3000", "4", "96.6", "-20");
+        Engine.AddScene("Calculator", () =>
+        {
+            Calculator calculator = new GameObject("Calculator").AddComponent<Calculator>();
+            calculator.plane = new GameObject("plane");
+            calculator.rocket = new GameObject("rocket");
+        });
+        Engine.LoadScene("Calculator");
+        Assert.True(Task.Run(Engine.Frame).Wait(TimeSpan.FromSeconds(20)), "the engagement never ends");
+        Assert.Equal(new Vector3(40000, 10000, 0), Position("plane"));
+        // On the plane's turning path: (40000 - vt / w * sin(w t), 10000 + vt / w * (1 - cos(w t))), w = xnt / vt.
+        Assert.Equal(30642.8, Position("rocket").x, 1.0);
+        Assert.Equal(15925.1, Position("rocket").y, 1.0);
+        Assert.InRange(GameObject.Find("Calculator").GetComponent<Calculator>().rtm, 0, 3);
     }
 }

@@ -91,13 +91,11 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+        static readonly Dictionary<string, float> prefs = new Dictionary<string, float>();
 
         public static void SetFloat(string key, float value) => prefs[key] = value;
 
-        public static float GetFloat(string key) => prefs.TryGetValue(key, out object value) && value is float f ? f : 0f;
-
-        public static string GetString(string key) => prefs.TryGetValue(key, out object value) && value is string s ? s : "";
+        public static float GetFloat(string key) => prefs.TryGetValue(key, out float value) ? value : 0f;
     }
 
     public static class Input
