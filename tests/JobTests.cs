@@ -42,7 +42,7 @@ public class JobTests
         return frames;
     }
 
-    static void Click(string label)
+    static void ClickBackToStartScreen(string label)
     {
         Engine.Click(label);
         Engine.Frame();
@@ -131,7 +131,7 @@ public class JobTests
         Assert.Contains("Plane location: 199.83 60.00", Engine.Drawn);
         Assert.Contains("Rocket location: 0.23 0.10", Engine.Drawn);
         Assert.Contains("Plane Xnt: 0.00", Engine.Drawn);
-        Click("Exit");
+        ClickBackToStartScreen("Exit");
         Assert.Single(Directory.GetFiles(folder, "*.csv"));
     }
 
@@ -141,7 +141,7 @@ public class JobTests
         string folder = FreshFolder();
         StartGame();
         int frames = RunToResult();
-        Click("Save");
+        ClickBackToStartScreen("Save");
         string separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
         string[][] rows = File.ReadAllLines(Directory.GetFiles(folder, "*.csv").Single())
             .Where(l => l != "").Select(l => l.Split(separator)).ToArray();
@@ -157,7 +157,7 @@ public class JobTests
         string folder = FreshFolder();
         StartGame();
         RunToResult();
-        Click("Cancel");
+        ClickBackToStartScreen("Cancel");
         Assert.Empty(Directory.GetFiles(folder));
     }
 
