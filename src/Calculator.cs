@@ -65,7 +65,7 @@ public class Calculator : MonoBehaviour
 
         while (true)
         {
-            if (vc < 0)
+            if (vc < 0 || double.IsNaN(vc))
                 break;
 
             if (rtm < 1000)

@@ -57,7 +57,7 @@ public class DataCollector : MonoBehaviour
     {
 
         xnt += 200 * (Input.GetAxis("Vertical") / 100) * Time.deltaTime;
-        vt += (float)xnt;
+        vt += (float)xnt * Time.deltaTime;
         plane.transform.position += new Vector3(-(((float)vt / speedScale) * Time.deltaTime), 0, 0);
 
         rt1 = plane.transform.position.x * locScale;
@@ -173,13 +173,17 @@ public class DataCollector : MonoBehaviour
         xlam = Math.Atan2(rtm2, rtm1);
         xlead = Math.Asin(vt * Math.Sin(beta + xlam) / vm);
         thet = xlam + xlead;
-        vm1 = vm * Math.Cos(thet + he);
-        vm2 = vm * Math.Sin(thet + he);
+        if (vm1 == 0 && vm2 == 0)
+        {
+            vm1 = vm * Math.Cos(thet + he);
+            vm2 = vm * Math.Sin(thet + he);
+        }
         vtm1 = vt1 - vm1;
         vtm2 = vt2 - vm2;
         vc = -((rtm1 * vtm1 + rtm2 * vtm2) / rtm);
 
-        xnc = xnp * vc * xlam;
+        xlamd = (rtm1 * vtm2 - rtm2 * vtm1) / (rtm * rtm);
+        xnc = xnp * vc * xlamd;
         am1 = -xnc * Math.Sin(xlam);
         am2 = xnc * Math.Cos(xlam);
         betad = xnt / vt;

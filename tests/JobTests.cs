@@ -60,12 +60,34 @@ public class JobTests
 
     static Vector3 Position(string name) => GameObject.Find(name).transform.position;
 
+    static string[][] SavedRows(string folder)
+    {
+        string separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+        return File.ReadAllLines(Directory.GetFiles(folder, "*.csv").Single())
+            .Where(l => l != "").Select(l => l.Split(separator)).ToArray();
+    }
+
+    // A scene with Calculator after the start screen with these texts; its first frame must end.
+    static Calculator RunCalculator(params string[] texts)
+    {
+        StartGame(texts);
+        Engine.AddScene("Calculator", () =>
+        {
+            Calculator calculator = new GameObject("Calculator").AddComponent<Calculator>();
+            calculator.plane = new GameObject("plane");
+            calculator.rocket = new GameObject("rocket");
+        });
+        Engine.LoadScene("Calculator");
+        Assert.True(Task.Run(Engine.Frame).Wait(TimeSpan.FromSeconds(20)), "the engagement never ends");
+        return GameObject.Find("Calculator").GetComponent<Calculator>();
+    }
+
     [Fact]
     public void StartScreenValuesPlaceThePlane()
     {
-        StartGame("30000", "10000");
+        StartGame("30000", "10000", "0", "0", "1000", "3000", "3", "60");
         Engine.Frame();
-        Assert.Equal(30000 / 200f - 1000 / 100f / 60f, Position("plane").x, 3);
+        Assert.Equal(30000 / 200f - (1000 + 60 / 60f) / 100f / 60f, Position("plane").x, 3);
         Assert.Equal(10000 / 200f, Position("plane").y, 3);
     }
 
@@ -104,6 +126,19 @@ public class JobTests
     }
 
     [Fact]
+    public void GuidanceTakesOutTheHeadingError()
+    {
+        string folder = FreshFolder();
+        StartGame("40000", "12000", "0", "0", "1000", "3000", "3", "0", "20");
+        Frames(200);
+        ClickBackToStartScreen("Exit");
+        string[][] rows = SavedRows(folder);
+        // Aimed 20 degrees above the collision course, the rocket is commanded down, less so as the error goes.
+        double first = double.Parse(rows[1][5]), later = double.Parse(rows[200][5]);
+        Assert.True(first < 0 && later > first, first + " then " + later);
+    }
+
+    [Fact]
     public void HoldingVerticalRaisesThePlaneAndItsXnt()
     {
         StartGame();
@@ -129,7 +164,7 @@ public class JobTests
         StartGame();
         Engine.Frame();
         Assert.Contains("Plane location: 199.83 60.00", Engine.Drawn);
-        Assert.Contains("Rocket location: 0.23 0.10", Engine.Drawn);
+        Assert.Contains("Rocket location: 0.23 0.09", Engine.Drawn);
         Assert.Contains("Plane Xnt: 0.00", Engine.Drawn);
         ClickBackToStartScreen("Exit");
         Assert.Single(Directory.GetFiles(folder, "*.csv"));
@@ -142,9 +177,7 @@ public class JobTests
         StartGame();
         int frames = RunToResult();
         ClickBackToStartScreen("Save");
-        string separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
-        string[][] rows = File.ReadAllLines(Directory.GetFiles(folder, "*.csv").Single())
-            .Where(l => l != "").Select(l => l.Split(separator)).ToArray();
+        string[][] rows = SavedRows(folder);
         Assert.Equal("xplane yplane xrocket yrocket vc xnc xnt rtm time", string.Join(" ", rows[0]));
         Assert.Equal(frames + 1, rows.Length);
         Assert.All(rows.Skip(1).SkipLast(1), row => Assert.Equal("", row[8]));
@@ -164,19 +197,18 @@ public class JobTests
     [Fact]
     public void CalculatorPutsTheRocketAtTheInterceptPoint()
     {
-        StartGame("40000", "10000", "500", "1000", "1000", "3000", "4", "96.6", "-20");
-        Engine.AddScene("Calculator", () =>
-        {
-            Calculator calculator = new GameObject("Calculator").AddComponent<Calculator>();
-            calculator.plane = new GameObject("plane");
-            calculator.rocket = new GameObject("rocket");
-        });
-        Engine.LoadScene("Calculator");
-        Assert.True(Task.Run(Engine.Frame).Wait(TimeSpan.FromSeconds(20)), "the engagement never ends");
+        Calculator calculator = RunCalculator("40000", "10000", "500", "1000", "1000", "3000", "4", "96.6", "-20");
         Assert.Equal(new Vector3(40000, 10000, 0), Position("plane"));
         // On the plane's turning path: (40000 - vt / w * sin(w t), 10000 + vt / w * (1 - cos(w t))), w = xnt / vt.
         Assert.Equal(30642.8, Position("rocket").x, 1.0);
         Assert.Equal(15925.1, Position("rocket").y, 1.0);
-        Assert.InRange(GameObject.Find("Calculator").GetComponent<Calculator>().rtm, 0, 3);
+        Assert.InRange(calculator.rtm, 0, 3);
+    }
+
+    [Fact]
+    public void CalculatorEndsWhenTheRocketStartsOnThePlane()
+    {
+        RunCalculator("40000", "12000", "40000", "12000");
+        Assert.Equal(Position("plane"), Position("rocket"));
     }
 }
